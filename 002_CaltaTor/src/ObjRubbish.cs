@@ -32,7 +32,7 @@ namespace CaltaTor
         {
             // All four kinds share one texture, and the switch below picks each kind's region of
             // it.
-            _spr = new Sprite(game.Content.GetTexture("rubbish"));
+            _spr = new Sprite(game.Content.Textures["rubbish"]);
 
             switch (type)
             {

@@ -46,17 +46,17 @@ namespace CaltaTor
                 ));
 
             // loading content
-            _game.Content.AddTexture("back", new Smart2DGameFramework.Graphics.Texture("data\\back.png"));
-            _game.Content.AddTexture("bin", new Smart2DGameFramework.Graphics.Texture("data\\bin.png"));
-            _game.Content.AddTexture("rubbish", new Smart2DGameFramework.Graphics.Texture("data\\rubbish.png"));
+            _game.Content.Textures.Add("back", new Smart2DGameFramework.Graphics.Texture("data\\back.png"));
+            _game.Content.Textures.Add("bin", new Smart2DGameFramework.Graphics.Texture("data\\bin.png"));
+            _game.Content.Textures.Add("rubbish", new Smart2DGameFramework.Graphics.Texture("data\\rubbish.png"));
 
 
-            _back = new Smart2DGameFramework.Graphics.Sprite(_game.Content.GetTexture("back"));
+            _back = new Smart2DGameFramework.Graphics.Sprite(_game.Content.Textures["back"]);
             _performance = new Smart2DGameFramework.Graphics.Text("FPS: n/a UPS: n/a", Smart2DGameFramework.Graphics.Font.Arial);
             _performance.CharacterSize = 12;
             _performance.Color = Smart2DGameFramework.Graphics.Color.Black;
 
-            var alarm = new Alarm(_game.Speed);
+            var alarm = new Alarm(_game.GameSpeed);
             alarm.Elapsed += (s, e) => //alarm for refresh performance text
             {
                 _performance.DisplayedString = "FPS: " + _game.Fps + " UPS: " + _game.Ups;
@@ -105,7 +105,7 @@ namespace CaltaTor
 
         public ScnGame(GameHandler game) : base(game)
         {
-            _bin = new Sprite(game.Content.GetTexture("bin"));
+            _bin = new Sprite(game.Content.Textures["bin"]);
             _bin.Position = new Vector2(48, 550);
             _bin.Origin = new Vector2(_bin.Texture.Size.X/2, _bin.Texture.Size.Y/2);
 
@@ -157,7 +157,7 @@ namespace CaltaTor
             }
         }
 
-        protected override void OnUpdate()
+        public override void OnUpdate()
         {
             base.OnUpdate();
 
@@ -211,7 +211,7 @@ namespace CaltaTor
             }
         }
 
-        protected override void OnRender()
+        public override void OnRender()
         {
             base.OnRender();
 
@@ -230,7 +230,7 @@ namespace CaltaTor
             _pointsText.Render(Game);
         }
 
-        protected override void OnMouseMoved(MouseMoveEventArgs e)
+        public override void OnMouseMoved(MouseMoveEventArgs e)
         {
             base.OnMouseMoved(e);
 

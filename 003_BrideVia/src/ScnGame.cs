@@ -49,7 +49,7 @@ namespace BrideVia
             _selectedColorSprite.Color = new Color((byte)_rand.Next(0, 256), (byte)_rand.Next(0, 256), (byte)_rand.Next(0, 256));
             // The alarm fires ten times per game-speed unit, sampling the screen colour only while
             // picking is on.
-            _chooseColorAlarm = new Alarm(game.Speed / 10);
+            _chooseColorAlarm = new Alarm(game.GameSpeed / 10);
             _chooseColorAlarm.Elapsed += new EventHandler(_chooseColorAlarm_Elapsed);
             _infoColorText = new Text("Aby wybrać kolor wciśnij SPACJĘ", Font.ArialBlack);
             _infoColorText.CharacterSize = 16;
@@ -133,7 +133,10 @@ namespace BrideVia
                 case Keyboard.Key.C: _clrSurf = true; break;
 				case Keyboard.Key.S:
 					System.Windows.Forms.SaveFileDialog save = new System.Windows.Forms.SaveFileDialog();
-					if(save.ShowDialog() != System.Windows.Forms.DialogResult.OK || !save.CheckPathExists) {break;}
+					System.Windows.Forms.DialogResult result = save.ShowDialog();
+					// Mono's WinForms takes the closed dialog off the screen only when its messages are handled.
+					System.Windows.Forms.Application.DoEvents();
+					if(result != System.Windows.Forms.DialogResult.OK || !save.CheckPathExists) {break;}
 					 _drawingSurface.Texture.ToImage().SaveToFile(save.FileName);
 					 break;
                 case Keyboard.Key.Space: _choosingColor = !_choosingColor; _infoColorText.DisplayedString = _choosingColor ? "Możesz wybierać kolor spoza okna. Wystarczy że nakierujesz\ntam myszką i wciśniesz SPACJĘ." : "Aby wybrać kolor wciśnij spację"; break;

@@ -12,7 +12,7 @@ namespace briritor
     {
         public Okno(GameHandler game) : base(game)
         {
-            Title.Content = "testxd";
+            Title.DisplayedString = "testxd";
         }
     }
 }

@@ -18,7 +18,7 @@ namespace briritor
             // Caps how many renders may be skipped to catch up on updates.
             _game.MaxSkippedFrames = 5;
             _game.CurrentScene = new GameScenes.ScnGame(_game);
-            _game.Start();
+            _game.Run();
         }
     }
 }

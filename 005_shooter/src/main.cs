@@ -13,7 +13,7 @@ namespace shooter
 		static GameHandler _game;
 		static void Main(string[] args)
 		{
-			_game = new GameHandler(new VideoMode(new Vector2(384, 576)), "klocki");
+			_game = new GameHandler(new Window(new VideoMode(new Vector2(384, 576)), "klocki"));
 			_game.ClearColor = Color.Black + new Color(32, 32, 32);
 			_game.CurrentScene = new ScnGame(_game);
 			_game.Run();
@@ -42,12 +42,12 @@ namespace shooter
 
 		public ScnGame(GameHandler game) : base (game)
 		{
-			Init();
 			_livesText.Color = Color.White;
 			_overText.Position = new Vector2(192, 260);
 			_overText.CharacterSize = 48;
 			_overText.Color = Color.Red;
-			_overText.Origin = _overText.BoundingBox.Size / 2;
+			_overText.Origin = _overText.AABB.Size / 2;
+			Init();
 			_player = new Shape(new Vector2[] { new Vector2(5, 27), new Vector2(16, 5), new Vector2(27, 27) });
 			_player.Color = Color.Gray;
 			_player.OutlineColor = Color.DarkGray;
@@ -228,9 +228,6 @@ namespace shooter
 					_overText.Scale = Vector2.One;
 					_overEnd = true;
 				}
-				// The bounding box changes with scale, so the origin is re-centred each frame to
-				// keep the text spinning about its middle.
-				_overText.Origin = _overText.BoundingBox.Size / 2;
 				_overText.Render(Game);
 			}
 		}

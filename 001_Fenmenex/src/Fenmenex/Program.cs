@@ -26,9 +26,9 @@ namespace Fenmenex
 			_game.CurrentScene = new ScnMenu(_game);
 			_diagnostics = new Text("FPS: n/a UPS: n/a",_game.Content.Fonts["default"],12);
 			_diagnostics.Position = new Vector2(_game.Window.Width - 96,0);
-			_game.OnUpdate += _game_OnUpdate;
-			_game.OnRender += _game_OnRender;
-			_game.Start();
+			_game.Updated += _game_OnUpdate;
+			_game.Rendered += _game_OnRender;
+			_game.Run();
 		}
 		
 		static void _game_OnUpdate(object sender, EventArgs e)

@@ -2,7 +2,7 @@ using System;
 using Smart2DGameFramework;
 using Smart2DGameFramework.Window;
 using Smart2DGameFramework.Graphics;
-using Smart2DGameFramework.ScenesAndEnities;
+using Smart2DGameFramework.ScenesAndObjects;
 using Snake;
 using Smart2DGameFramework.Graphics.Particles;
 
@@ -50,11 +50,11 @@ namespace Fenmenex
 			_body.Color = Color.White;
 			_info = new Text("Długość: 0 Punkty: 0",base.Game.Content.Fonts["default"],32);
 			_info.Position = new Vector2(8,552);
-			_line = Shape.Rectangle(new Rectangle(new Vector2(0,544),new Size2(base.Game.Window.Width,1)),Color.White);
+			_line = Shape.Rectangle(new Rectangle(new Vector2(0,544),new Vector2(base.Game.Window.Width,1)),Color.White);
 			_gameOver = new Text("",base.Game.Content.Fonts["default"],56);
 			_gameOver.Color = Color.Yellow;
 			_gameOver.Style = Text.Styles.Bold;
-			_gameOver.Origin = new Vector2(_gameOver.AABB.Size.Width / 2,_gameOver.AABB.Size.Height / 2);
+			_gameOver.Origin = new Vector2(_gameOver.AABB.Size.X / 2,_gameOver.AABB.Size.Y / 2);
 			_gameOver.Position = new Vector2(base.Game.Window.Width / 2,base.Game.Window.Height / 2);
 			_particleSystem = new ParticleSystem();
 
@@ -65,7 +65,7 @@ namespace Fenmenex
 			p.MaxLifeTime = 45;
 			p.ColorDecrement = new Color(0,0,0,1);
 			_appleEmitter = new CircularEmitter(p,60,60,Emitter.EmitterMode.Explode,9,32);
-			_appleEmitter.Position = _apple.Position + new Vector2(8,8);
+			_appleEmitter.Properties.Position = _apple.Position + new Vector2(8,8);
 			_particleSystem.AddComponent(_appleEmitter);
 			_running = true;
 		}
@@ -98,19 +98,19 @@ namespace Fenmenex
 					SnakeEngine.Direction direction = SnakeEngine.Direction.None;
 					switch (_lastKey)
 					{
-						case KeyCode.S:
+						case KeyCode.s:
 						case KeyCode.Down:
 						direction = SnakeEngine.Direction.Down;
 						break;
-						case KeyCode.W:
+						case KeyCode.w:
 						case KeyCode.Up:
 						direction = SnakeEngine.Direction.Up;
 						break;
-						case KeyCode.A:
+						case KeyCode.a:
 						case KeyCode.Left:
 						direction = SnakeEngine.Direction.Left;
 						break;
-						case KeyCode.D:
+						case KeyCode.d:
 						case KeyCode.Right:
 						direction = SnakeEngine.Direction.Right;
 						break;
@@ -118,7 +118,7 @@ namespace Fenmenex
 					_engine.Update(direction);
 					// Keeps the particle burst on the apple's centre; the 8,8 offset is relative
 					// to its top-left corner.
-					_appleEmitter.Position = _apple.Position + new Vector2(8,8);
+					_appleEmitter.Properties.Position = _apple.Position + new Vector2(8,8);
 					_info.DisplayedString = "Długość: " + _engine.EatenApples.ToString() + " Punkty: " + _score.ToString();
 				}
 				else
@@ -134,7 +134,7 @@ namespace Fenmenex
 						_gameOverVisible = !_gameOverVisible;
 					// The origin is recentred after every change because the text width grows as
 					// characters are added.
-					_gameOver.Origin = new Vector2(_gameOver.AABB.Size.Width / 2,_gameOver.AABB.Size.Height / 2);
+					_gameOver.Origin = new Vector2(_gameOver.AABB.Size.X / 2,_gameOver.AABB.Size.Y / 2);
 				}
 				_updatesSkipped = 0;
 			}

@@ -1,7 +1,7 @@
 using Smart2DGameFramework;
 using Smart2DGameFramework.Window;
 using Smart2DGameFramework.Graphics;
-using Smart2DGameFramework.ScenesAndEnities;
+using Smart2DGameFramework.ScenesAndObjects;
 using Smart2DGameFramework.Graphics.Particles;
 
 namespace Fenmenex
@@ -90,10 +90,10 @@ namespace Fenmenex
                 _texts[i].Style = Text.Styles.Bold;
                 _texts[i].Color = Smart2DGameFramework.Graphics.Color.Yellow;
                 _texts[i].Rotation = 30;
-                _texts[i].Size = 50;
+                _texts[i].CharacterSize = 50;
                 // Centres the origin so rotation, scaling and placement work around the middle of
                 // each word.
-                _texts[i].Origin = new Vector2(_texts[i].AABB.Size.Width / 2, _texts[i].AABB.Size.Height / 2);
+                _texts[i].Origin = new Vector2(_texts[i].AABB.Size.X / 2, _texts[i].AABB.Size.Y / 2);
                 // Parked off screen until SetDefault places the three visible items on the first
                 // idle update.
                 _texts[i].Position = new Vector2(-500.0f, -500.0f);
@@ -110,7 +110,7 @@ namespace Fenmenex
             // Single emitter at the top-left corner; particles slow down as SpeedIncrement is
             // negative.
             PointEmitter pEmitter = new PointEmitter(particle, 2, 3, 0, 270, 360, 3.5f, 4f);
-            pEmitter.Position = new Vector2(0, 0);
+            pEmitter.Properties.Position = new Vector2(0, 0);
             _particleSystem.AddComponent(pEmitter);
             
         }
@@ -279,19 +279,19 @@ namespace Fenmenex
             {
                 switch (e.Code)
                 {
-                    case KeyCode.D:
+                    case KeyCode.d:
                     case KeyCode.Right:
                     // Up is treated like Right, and Down like Left.
-                    case KeyCode.W:
+                    case KeyCode.w:
                     case KeyCode.Up:
                         _moving = Direction.Right;
                         // Snaps the items to their slots before the animation offsets are added
                         // from there.
                         SetDefault();
                         break;
-                    case KeyCode.A:
+                    case KeyCode.a:
                     case KeyCode.Left:
-                    case KeyCode.S:
+                    case KeyCode.s:
                     case KeyCode.Down:
                         _moving = Direction.Left;
                         SetDefault();
@@ -321,7 +321,7 @@ namespace Fenmenex
                                 _downText.DisplayedString = "http://www.gmclan.org/";
                                 break;
                             case (int)MenuItems.Quit:
-                                Game.Stop();
+                                Game.Exit();
                                 break;
                         }
                         

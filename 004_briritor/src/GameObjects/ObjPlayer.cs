@@ -83,22 +83,22 @@ namespace briritor.GameObjects
             shape.Outline = true;
             shape.OutlineWidth = 5f;
             shape.Position = new Vector2(0f, 0f);
-            shape.Center = new Vector2(10f, 10f);
+            shape.Origin = new Vector2(10f, 10f);
 
             lol = Shape.Line(new Vector2(40f, 30f), new Vector2(400f, 500f), 3f, Color.Green);
             lol.Position = new Vector2(50f, 50f);
             lol.OutlineWidth = 20f;
-            lol.Center = new Vector2(0f, 0f);
+            lol.Origin = new Vector2(0f, 0f);
 
             system = new ParticleSystem();
             Particle p = new Particle();
-            Image im = new Image(Environment.CurrentDirectory + "\\"+ "particle.png");
+            Texture im = new Texture(Environment.CurrentDirectory + "\\"+ "particle.png");
             lolol = new Sprite(im);
             lolol.Position = new Vector2(0f, 0f);
             Sprite s = new Sprite(im);
             s.Color = new Color(128, 128, 128, 10);
             s.Position = new Vector2(20f, 20f);
-            p.Sprite = s;
+            p.Graphics = s;
             p.MaxLifeTime = 120;
 
             emitter = new PointEmitter(p, 10, 10, 1);
@@ -118,7 +118,7 @@ namespace briritor.GameObjects
             Particle cp = new Particle();
             cp.Speed = 1f;
             cp.MaxLifeTime = 120;
-            cp.Sprite = new Sprite(im);
+            cp.Graphics = new Sprite(im);
             
             // Alpha 30 keeps the gray ring faint so overlapping particles build up gradually.
             cp.Color = new Color(0, 128, 255, 30);
@@ -144,6 +144,8 @@ namespace briritor.GameObjects
             system.AddComponent(circgold);
 
             atr = new CircularAttractor(new Vector2(350f,350f),0.01f,Attractor.AttractorMode.Repel,100f,5);
+            system.AddComponent(atr);
+            rec = new SoundRecorder();
 
             var destr = new CircularDestructor(new Vector2(100f, 100f), 2, 100f);
 
@@ -256,12 +258,12 @@ namespace briritor.GameObjects
         {
             if (e.Button == MouseButton.Left)
             {
-                circgray.Properties.Position = new Vector2(e.X, e.Y);
+                circgray.Properties.Position = e.Position;
                 circgray.Emitt();
             }
             else if (e.Button == MouseButton.Right)
             {
-                circgold.Properties.Position = new Vector2(e.X, e.Y);
+                circgold.Properties.Position = e.Position;
                 circgold.Emitt();
             }
         }

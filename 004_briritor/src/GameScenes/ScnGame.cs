@@ -35,6 +35,7 @@ namespace briritor.GameScenes
             o.Position = new Vector2(20f, 20f);
             o.Width = 300;
             o.Height = 400;
+            AddGameComponent(o);
         }
 
         private void c_OnDisconnected(object sender, EventArgs e)
@@ -67,7 +68,7 @@ namespace briritor.GameScenes
             // Base update runs the added components, such as the player, before the rate text is
             // refreshed.
             base.Update();
-            _fpstps.Content = "FPS: " + Game.Fps + " UPS: " + Game.Ups;
+            _fpstps.DisplayedString = "FPS: " + Game.Fps + " UPS: " + Game.Ups;
         }
 
         public override void Render()
@@ -78,7 +79,7 @@ namespace briritor.GameScenes
             
         }
 
-        public override void KeyPressed(object sender, KeyEventArgs e)
+        public override void KeyPressed(object sender, Smart2DGameFramework.Window.KeyEventArgs e)
         {
             // Base call forwards the key to the components, so the player still receives it.
             base.KeyPressed(sender, e);

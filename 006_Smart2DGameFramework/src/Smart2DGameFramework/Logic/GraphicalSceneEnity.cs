@@ -231,7 +231,7 @@ namespace Smart2DGameFramework.Logic
         /// Specifies the direction of this instance 
         /// (direction of graphical object encapsulated in it). 
         /// Direction is in degrees, 0 degrees direction is to the right. 
-        /// Direction rotates clockwise.
+        /// Direction rotates counter-clockwise (90 degrees is up on the screen).
         /// </summary>
         public override float Direction
         {

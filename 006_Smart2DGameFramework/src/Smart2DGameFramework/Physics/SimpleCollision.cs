@@ -20,9 +20,8 @@ namespace Smart2DGameFramework.Physics
         }
         public static bool Check(Rectangle rectangle, Circle circle)
         {
-            // Only the vertical bounds are widened by the radius; a circle whose center is left or
-            // right of the rectangle never collides.
-            return rectangle.Left   < circle.Position.X && circle.Position.X < rectangle.Right && 
+            // Both bounds are widened by the radius, so a circle overlapping any side collides.
+            return rectangle.Left - circle.Radius < circle.Position.X && circle.Position.X < rectangle.Right + circle.Radius && 
                    rectangle.Top - circle.Radius < circle.Position.Y && circle.Position.Y < rectangle.Bottom + circle.Radius;
         }
         public static bool IsPointInside(Rectangle rectangle, Vector2 point)

@@ -53,7 +53,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public float Direction
         {
-            get { return GameMath.CountSpeed(_horizontalSpeed, _verticalSpeed); }
+            get { return GameMath.CountDirection(_horizontalSpeed, _verticalSpeed); }
             // Setting Direction keeps the current Speed and recomputes both axis speeds from it.
             set { GameMath.CountHVSpeed(Speed, value, out _horizontalSpeed, out _verticalSpeed); }
         }

@@ -1,4 +1,3 @@
-using Smart2DGameFramework.Graphics.Text;
 using Smart2DGameFramework.Audio;
 using Smart2DGameFramework.Window;
 

@@ -37,7 +37,7 @@ namespace Smart2DGameFramework.Network.Tcp
         /// <summary>
         /// Occurs when message has arrived from remote host.
         /// </summary>
-        public event EventHandler<MessageEventArgs<TcpClientInfo>> MessageReceived = null;
+        public event EventHandler<TcpMessageEventArgs> MessageReceived = null;
         
         #endregion
         
@@ -143,6 +143,7 @@ namespace Smart2DGameFramework.Network.Tcp
             {
                 // Throws and is swallowed if Connect was never called, because the server info is
                 // still null.
+                _serverInfo.Socket.Shutdown(SocketShutdown.Both);
                 _serverInfo.Socket.BeginDisconnect(false, Callback_Disconnect, _serverInfo);
             }
             catch
@@ -180,10 +181,10 @@ namespace Smart2DGameFramework.Network.Tcp
                 // event.
                 _serverInfo.Socket.EndConnect(result);
 
-                //start packet receiving operation
-                _serverInfo.Socket.BeginReceive(_serverInfo.Buffer, 0, _bufferSize, SocketFlags.None, Callback_Receive, _serverInfo);
                 //subscribe to events of information arriving
                 _serverInfo.MessageArrived += new TcpClientInfo.BytesReceivedEventHandler(_serverInfo_MessageArrived);
+                //start packet receiving operation
+                _serverInfo.Socket.BeginReceive(_serverInfo.Buffer, 0, _bufferSize, SocketFlags.None, Callback_Receive, _serverInfo);
                 
                 //invoke "Connected" event
                 if(Connected != null) Connected(this, EventArgs.Empty);
@@ -294,7 +295,7 @@ namespace Smart2DGameFramework.Network.Tcp
         private void _serverInfo_MessageArrived(TcpClientInfo sender, byte[] data)
         {
             // Events are raised on the socket callback thread, not the caller's thread.
-            if (MessageReceived != null) MessageReceived(this, new MessageEventArgs<TcpClientInfo>(data, sender));
+            if (MessageReceived != null) MessageReceived(this, new TcpMessageEventArgs(data, sender));
         }
 
         #endregion

@@ -37,15 +37,15 @@ namespace Smart2DGameFramework.Network.Tcp
         /// <summary>
         /// Occurs when new client is connected.
         /// </summary>
-        public event EventHandler<ClientEventArgs<TcpClientInfo>> ClientConnected    = null;
+        public event EventHandler<TcpClientEventArgs> ClientConnected    = null;
         /// <summary>
         /// Occurs when some client is disconnected.
         /// </summary>
-        public event EventHandler<ClientEventArgs<TcpClientInfo>> ClientDisconnected = null;
+        public event EventHandler<TcpClientEventArgs> ClientDisconnected = null;
         /// <summary>
         /// Occurs when message from some client has arrived.
         /// </summary>
-        public event EventHandler<MessageEventArgs<TcpClientInfo>>  MessageReceived   = null;
+        public event EventHandler<TcpMessageEventArgs>  MessageReceived   = null;
 
         #endregion
 
@@ -191,7 +191,6 @@ namespace Smart2DGameFramework.Network.Tcp
         public void Stop()
         {
             // Stop assumes Start succeeded; a null listener throws here.
-            _listener.Shutdown(SocketShutdown.Both);
             _listener.Close();
             // Kicking closes each client socket, whose pending receives then fail and raise
             // ClientDisconnected.
@@ -236,9 +235,8 @@ namespace Smart2DGameFramework.Network.Tcp
         {
             // Framing is done once and the same array is shared by every send.
             byte[] newData = PacketProtocol.CreateMessage(data);
-            // The list is also changed from receive callbacks, so a client disconnecting during
-            // this loop can make enumeration throw.
-            foreach (TcpClientInfo client in _clients)
+            // A copy is enumerated: receive callbacks remove clients that disconnect meanwhile.
+            foreach (TcpClientInfo client in _clients.ToArray())
                 SendBuilt(client, newData);
         }
 
@@ -263,9 +261,8 @@ namespace Smart2DGameFramework.Network.Tcp
         /// </summary>
         public void KickAll()
         {
-            // Kick does not remove clients itself, so the list is not modified directly by this
-            // loop.
-            foreach (TcpClientInfo client in _clients)
+            // A copy is enumerated: each kick makes a receive callback remove that client.
+            foreach (TcpClientInfo client in _clients.ToArray())
                 Kick(client);
         }
 
@@ -284,7 +281,7 @@ namespace Smart2DGameFramework.Network.Tcp
                 _clients.Add(info);
 
                 //invoke clients connected event
-                if(ClientConnected != null) ClientConnected(this, new ClientEventArgs<TcpClientInfo>(info));
+                if(ClientConnected != null) ClientConnected(this, new TcpClientEventArgs(info));
             
                 //set MessageArrived event method
                 info.MessageArrived += new TcpClientInfo.BytesReceivedEventHandler(info_MessageArrived);
@@ -356,7 +353,7 @@ namespace Smart2DGameFramework.Network.Tcp
                 catch
                 { }
                 if(ClientDisconnected != null)
-                    ClientDisconnected(this, new ClientEventArgs<TcpClientInfo>(info));
+                    ClientDisconnected(this, new TcpClientEventArgs(info));
             }
         }
 
@@ -382,7 +379,7 @@ namespace Smart2DGameFramework.Network.Tcp
         /// <param name="data">Arrived data.</param>
         private void info_MessageArrived(TcpClientInfo sender, byte[] data)
         {
-            if (MessageReceived != null) MessageReceived(this, new MessageEventArgs<TcpClientInfo>(data, sender));
+            if (MessageReceived != null) MessageReceived(this, new TcpMessageEventArgs(data, sender));
         }
         #endregion
     }
