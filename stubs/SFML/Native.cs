@@ -127,12 +127,15 @@ namespace SFML
         // sound
         [DllImport(A)] public static extern bool sfSoundRecorder_isAvailable();
         [DllImport(A)] public static extern IntPtr sfSoundBufferRecorder_create();
+        [DllImport(A)] public static extern void sfSoundBufferRecorder_destroy(IntPtr r);
         [DllImport(A)] public static extern bool sfSoundBufferRecorder_start(IntPtr r, uint sampleRate);
         [DllImport(A)] public static extern void sfSoundBufferRecorder_stop(IntPtr r);
         [DllImport(A)] public static extern IntPtr sfSoundBufferRecorder_getBuffer(IntPtr r);
         [DllImport(A)] public static extern IntPtr sfSoundBuffer_copy(IntPtr b);
+        [DllImport(A)] public static extern void sfSoundBuffer_destroy(IntPtr b);
         [DllImport(A)] public static extern ulong sfSoundBuffer_getSampleCount(IntPtr b);
         [DllImport(A)] public static extern IntPtr sfSound_create();
+        [DllImport(A)] public static extern void sfSound_destroy(IntPtr s);
         [DllImport(A)] public static extern void sfSound_setBuffer(IntPtr s, IntPtr b);
         [DllImport(A)] public static extern void sfSound_play(IntPtr s);
         [DllImport(A)] public static extern int sfSound_getStatus(IntPtr s);

@@ -17,6 +17,8 @@ namespace Smart2DGameFramework.Audio
         internal readonly IntPtr Handle;
         internal SoundBuffer(IntPtr handle) { Handle = handle; }
 
+        ~SoundBuffer() { if (Handle != IntPtr.Zero) Native.sfSoundBuffer_destroy(Handle); }
+
         public ulong SampleCount { get { return Handle == IntPtr.Zero ? 0 : Native.sfSoundBuffer_getSampleCount(Handle); } }
     }
 
@@ -34,6 +36,8 @@ namespace Smart2DGameFramework.Audio
             if (buffer.Handle != IntPtr.Zero) Native.sfSound_setBuffer(_handle, buffer.Handle);
         }
 
+        ~Sound() { Native.sfSound_destroy(_handle); }
+
         public void Play() { Native.sfSound_play(_handle); }
 
         public SoundStatus Status { get { return EnumTranslator.TranslateSoundStatusToSmart2D((SFML.Audio.SoundStatus)Native.sfSound_getStatus(_handle)); } }
@@ -45,6 +49,8 @@ namespace Smart2DGameFramework.Audio
     public class SoundRecorder
     {
         private readonly IntPtr _handle = Native.sfSoundBufferRecorder_create();
+
+        ~SoundRecorder() { Native.sfSoundBufferRecorder_destroy(_handle); }
 
         /// <summary>
         /// Starts recording at 44100 samples a second; false when no capture device can be used.
