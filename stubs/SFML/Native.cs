@@ -69,9 +69,7 @@ namespace SFML
         // views
         [DllImport(G)] public static extern IntPtr sfView_copy(IntPtr v);
         [DllImport(G)] public static extern Vector2f sfView_getCenter(IntPtr v);
-        [DllImport(G)] public static extern Vector2f sfView_getSize(IntPtr v);
         [DllImport(G)] public static extern void sfView_setCenter(IntPtr v, Vector2f c);
-        [DllImport(G)] public static extern void sfView_setSize(IntPtr v, Vector2f s);
 
         // textures and images
         [DllImport(G)] public static extern IntPtr sfTexture_createFromMemory(byte[] data, UIntPtr size, IntPtr area);

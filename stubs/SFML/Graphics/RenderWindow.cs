@@ -15,12 +15,6 @@ namespace SFML.Graphics
             get { return Native.sfView_getCenter(Handle); }
             set { Native.sfView_setCenter(Handle, value); }
         }
-
-        public Vector2f Size
-        {
-            get { return Native.sfView_getSize(Handle); }
-            set { Native.sfView_setSize(Handle, value); }
-        }
     }
 
     public class RenderWindow

@@ -51,11 +51,6 @@ namespace Smart2DGameFramework.Graphics
         }
 
         /// <summary>
-        /// Marks the native object to be brought up to date before its next use.
-        /// </summary>
-        protected void Changed() { _changed = true; }
-
-        /// <summary>
         /// Hands the transform and colour on to the native object when they changed, and returns it.
         /// </summary>
         private IntPtr Prepare()

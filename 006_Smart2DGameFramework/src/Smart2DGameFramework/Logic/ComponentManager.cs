@@ -12,8 +12,6 @@ namespace Smart2DGameFramework.Logic
     {
         private readonly List<T> _components = new List<T>();
 
-        public int Count { get { return _components.Count; } }
-
         public void Add(T component) { _components.Add(component); }
         public bool Remove(T component) { return _components.Remove(component); }
         public List<T> FindAll(Predicate<T> match) { return _components.FindAll(match); }
