@@ -23,8 +23,12 @@ namespace Example
 
             bool started = true;
             ManualResetEvent done = new ManualResetEvent(false);
+            CountdownEvent closed = new CountdownEvent(2);
             TcpServerHandler server = new TcpServerHandler(IPAddress.Loopback, port);
             TcpClientHandler client = new TcpClientHandler(IPAddress.Loopback, port);
+            // Both ends count down once they have seen the disconnect.
+            client.Disconnected += (s, e) => closed.Signal();
+            server.ClientDisconnected += (s, e) => closed.Signal();
 
             // The client greets the server once connected; the server answers; the client's answer ends the run.
             client.Connected += (s, e) => client.Send(Encoding.UTF8.GetBytes("hello from client"));
@@ -49,9 +53,13 @@ namespace Example
 
             bool finished = done.WaitOne(5000);
             client.Disconnect();
+            closed.Wait(5000);
             server.Stop();
             if (!finished) Console.Error.WriteLine("timed out");
-            return finished ? 0 : 1;
+            // Exits once both ends have seen the disconnect, rather than returning: Mono's shutdown can
+            // otherwise hang on the thread-pool workers left from the socket callbacks.
+            Environment.Exit(finished ? 0 : 1);
+            return 1;
         }
     }
 }

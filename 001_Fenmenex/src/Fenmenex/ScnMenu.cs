@@ -89,11 +89,11 @@ namespace Fenmenex
                 _texts[i] = new Text(_items[i], Game.Content.Fonts["default"]);
                 _texts[i].Style = Text.Styles.Bold;
                 _texts[i].Color = Smart2DGameFramework.Graphics.Color.Yellow;
-                _texts[i].Rotation = 30;
                 _texts[i].CharacterSize = 50;
                 // Centres the origin so rotation, scaling and placement work around the middle of
                 // each word.
                 _texts[i].Origin = new Vector2(_texts[i].AABB.Size.X / 2, _texts[i].AABB.Size.Y / 2);
+                _texts[i].Rotation = 30;
                 // Parked off screen until SetDefault places the three visible items on the first
                 // idle update.
                 _texts[i].Position = new Vector2(-500.0f, -500.0f);
