@@ -66,8 +66,8 @@ namespace Smart2DGameFramework.Tests
 			Assert.Equal("Nowa gra - Snake", t[0].DisplayedString);
 			foreach (var (i, x, y, s, a) in new[] { (5, 200, 450, 0.7f, 127), (0, 400, 300, 1f, 255), (1, 600, 150, 0.7f, 127) })
 				Assert.Equal((new V(x, y), new V(s, s), new Color(255, 255, 0, (byte)a), Text.Styles.Bold, 30f), (t[i].Position, t[i].Scale, t[i].Color, t[i].Style, t[i].Rotation));
-			Rectangle centre = t[0].AABB; // the centre word's middle sits on its slot
-			Assert.InRange(GameMath.PointDistance(centre.Position + centre.Size / 2, new V(400, 300)), 0, 15);
+			// the centre word's middle sits on its slot
+			Assert.InRange(GameMath.PointDistance(t[0].BoundingCircle.Center, new V(400, 300)), 0, 15);
 			Assert.StartsWith("Ruch: ", Get<Text>(m, "_downText").DisplayedString);
 			Assert.Contains(Get<List<Particle>>(Get<ParticleSystem>(m, "_particleSystem"), "_particles"), p => p.Position.X > 20 && p.Position.Y > 20 && p.Color.B == 255);
 		}

@@ -153,8 +153,7 @@ namespace Smart2DGameFramework.Tests
             for (int i = 0; i < 45; i++)
             {
                 _game.Render();
-                Rectangle r = over.AABB;
-                V c = r.Position + r.Size / 2;
+                V c = over.BoundingCircle.Center;
                 Assert.True(Math.Abs(c.X - 192) < 20 && Math.Abs(c.Y - 260) < 20, "spins about the middle, at " + c.X + "," + c.Y);
             }
             Assert.Equal(1f, over.Scale.X);
