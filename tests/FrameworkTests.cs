@@ -31,6 +31,17 @@ namespace Smart2DGameFramework.Tests
             public override void MouseMoved(object s, MouseMoveEventArgs e) { Log.Add(_name + " move"); }
         }
 
+        /// <summary>
+        /// On its update, takes itself out of the scene and puts another component in.
+        /// </summary>
+        class Swapper : GameObject
+        {
+            readonly ScenesAndObjects.GameScene _scene;
+            readonly GameComponent _next;
+            public Swapper(GameHandler game, ScenesAndObjects.GameScene scene, GameComponent next) : base(game) { _scene = scene; _next = next; }
+            public override void Update() { _scene.DeleteGameComponent(this); _scene.AddGameComponent(_next); }
+        }
+
         class Scene : ScenesAndObjects.GameScene
         {
             public Scene(GameHandler game) : base(game) { }
@@ -59,6 +70,11 @@ namespace Smart2DGameFramework.Tests
             scene.DeleteGameComponent(a);
             scene.MouseMoved(this, new MouseMoveEventArgs(Vector2.One));
             Assert.Equal(new[] { "a update", "c update", "a render", "c render", "a key q", "c key q", "c move" }, log);
+            log.Clear();
+            scene.AddGameComponent(new Swapper(game, scene, new Recorder(game, "d", log)));
+            scene.Update();
+            scene.Update();
+            Assert.Equal(new[] { "c update", "c update", "d update" }, log);
 
             View view = scene.CurrentView;
             view.Center = new Vector2(10, 20);

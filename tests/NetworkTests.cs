@@ -110,6 +110,24 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
+        public void AcceptingGoesOnAfterAClientConnectedHandlerThrows()
+        {
+            using (var net = new Net())
+            {
+                int joins = 0;
+                net.Server.ClientConnected += (s, e) =>
+                {
+                    net.Server.Send(e.Client, Utf8("welcome"));
+                    if (++joins == 1) throw new Exception("handler failed");
+                };
+                Client c1, c2;
+                Join(net, out c1);
+                Join(net, out c2);
+                Assert.Equal("welcome", Take(c2.Got));
+            }
+        }
+
+        [Fact]
         public void KickDisconnectAndStopAreReported()
         {
             using (var net = new Net())

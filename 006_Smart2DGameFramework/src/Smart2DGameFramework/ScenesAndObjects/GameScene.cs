@@ -65,11 +65,10 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void Update()
         {
-            // A component that adds or removes components while being updated changes the list
-            // during this foreach, which makes List enumeration throw an
-            // InvalidOperationException. Inactive components are skipped, and components run in
-            // the order they were added.
-            foreach (GameComponent gameComponent in _components)
+            // A copy of the list is walked, so a component may add or remove components while
+            // being updated; the change shows from the next call. Inactive components are
+            // skipped, and components run in the order they were added.
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -85,7 +84,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         {
             // Components render in insertion order, so ones added later draw over earlier ones;
             // inactive components are not drawn.
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -104,8 +103,9 @@ namespace Smart2DGameFramework.ScenesAndObjects
         public override void MouseWheelMoved(object sender, MouseWheelEventArgs e)
         {
             // Every input handler below follows the same rule: the event goes to active components
-            // only, in insertion order, with the original sender and args passed unchanged.
-            foreach (GameComponent gameComponent in _components)
+            // only, in insertion order, with the original sender and args passed unchanged, over a
+            // copy of the list as in Update.
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -119,7 +119,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void MouseMoved(object sender, MouseMoveEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -133,7 +133,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void MouseLeft(object sender, EventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -147,7 +147,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void MouseEntered(object sender, EventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -161,7 +161,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void MouseButtonReleased(object sender, MouseButtonEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -175,7 +175,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void MouseButtonPressed(object sender, MouseButtonEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -189,7 +189,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void KeyReleased(object sender, KeyEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -203,7 +203,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void KeyPressed(object sender, KeyEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -219,7 +219,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         {
             // All active components receive the same JoyMoveEventArgs instance, so a setter called
             // by one component is seen by the ones after it.
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -235,7 +235,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         {
             // All active components share one args instance, so a change made by one is visible to
             // the next.
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {
@@ -249,7 +249,7 @@ namespace Smart2DGameFramework.ScenesAndObjects
         /// </summary>
         public override void JoyButtonPressed(object sender, JoyButtonEventArgs e)
         {
-            foreach (GameComponent gameComponent in _components)
+            foreach (GameComponent gameComponent in _components.ToArray())
             {
                 if (gameComponent.Active)
                 {

@@ -191,6 +191,8 @@ namespace Smart2DGameFramework.Network.Tcp
             }
             catch
             {
+                //release the socket of the failed connection
+                ((TcpClientInfo)result.AsyncState).Socket.Close();
                 //invoke "Disconnected" event
                 if (Disconnected != null) Disconnected(this, EventArgs.Empty);
             }
@@ -247,8 +249,9 @@ namespace Smart2DGameFramework.Network.Tcp
                 try
                 {
                     // Unsubscribing stops further message events for this connection before
-                    // Disconnected is raised.
+                    // Disconnected is raised; the connection's socket is released.
                     _serverInfo.MessageArrived -= _serverInfo_MessageArrived;
+                    ((TcpClientInfo)result.AsyncState).Socket.Close();
                 }
                 catch
                 { }

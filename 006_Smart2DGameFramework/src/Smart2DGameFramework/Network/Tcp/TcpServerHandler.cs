@@ -236,7 +236,9 @@ namespace Smart2DGameFramework.Network.Tcp
             // Framing is done once and the same array is shared by every send.
             byte[] newData = PacketProtocol.CreateMessage(data);
             // A copy is enumerated: receive callbacks remove clients that disconnect meanwhile.
-            foreach (TcpClientInfo client in _clients.ToArray())
+            TcpClientInfo[] clients;
+            lock (_clients) clients = _clients.ToArray();
+            foreach (TcpClientInfo client in clients)
                 SendBuilt(client, newData);
         }
 
@@ -262,7 +264,9 @@ namespace Smart2DGameFramework.Network.Tcp
         public void KickAll()
         {
             // A copy is enumerated: each kick makes a receive callback remove that client.
-            foreach (TcpClientInfo client in _clients.ToArray())
+            TcpClientInfo[] clients;
+            lock (_clients) clients = _clients.ToArray();
+            foreach (TcpClientInfo client in clients)
                 Kick(client);
         }
 
@@ -278,7 +282,7 @@ namespace Smart2DGameFramework.Network.Tcp
                 TcpClientInfo info = new TcpClientInfo(temp, _bufferSize);
                 // The client is listed before ClientConnected fires so handlers can already find
                 // it in ConnectedClients.
-                _clients.Add(info);
+                lock (_clients) _clients.Add(info);
 
                 //invoke clients connected event
                 if(ClientConnected != null) ClientConnected(this, new TcpClientEventArgs(info));
@@ -288,8 +292,13 @@ namespace Smart2DGameFramework.Network.Tcp
 
                 //begin receiving from remote host
                 info.Socket.BeginReceive(info.Buffer, 0, info.Buffer.Length, SocketFlags.None, Callback_Receive, info);
-                
-                //continue accepting clients
+            }
+            catch
+            { }
+
+            //continue accepting clients, also after a failed accept; this throws once the listener is closed
+            try
+            {
                 _listener.BeginAccept(Callback_Accept, _listener);
             }
             catch
@@ -345,10 +354,11 @@ namespace Smart2DGameFramework.Network.Tcp
                 {
                     // Removing the client first ensures SendToAll no longer targets it when
                     // ClientDisconnected handlers run.
-                    _clients.Remove(info);
+                    lock (_clients) _clients.Remove(info);
                     // A new delegate built from the same method and target compares equal, so it
                     // removes the earlier subscription.
                     info.MessageArrived -= new TcpClientInfo.BytesReceivedEventHandler(info_MessageArrived);
+                    info.Socket.Close();
                 }
                 catch
                 { }
