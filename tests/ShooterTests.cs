@@ -116,6 +116,14 @@ namespace Smart2DGameFramework.Tests
             Assert.False(Room[6, 14]);
             Assert.Empty(bullets);
             Assert.Equal(1, Get<int>("_destroyed"));
+            // a block that falls into the cell its bullet has just reached is hit too
+            Updates(35);
+            bullets.Add(new V(2, 10));
+            Room[2, 8] = true;
+            Updates(5);
+            Assert.False(Room[2, 9]);
+            Assert.Empty(bullets);
+            Assert.Equal(2, Get<int>("_destroyed"));
         }
 
         [Fact]

@@ -152,14 +152,20 @@ namespace shooter
 					for (int i = 0; i < 12; i++)
 					{
 						// Scan each column bottom-up so a block moved down this tick is not moved
-						// again when its new cell is visited.
+						// again when its new cell is visited. A block that falls into a bullet's
+						// cell is hit there, as the bullet step would hit it.
 						for (int j = 17; j >= 0; j--)
 						{
 							if (_room[i, j])
 							{
 								_room[i, j] = false;
 								if (j < 17)
-									_room[i, j + 1] = true;
+								{
+									if (_bullets.Remove(new Vector2(i, j + 1)))
+										_destroyed++;
+									else
+										_room[i, j + 1] = true;
+								}
 								else
 									_lives--;
 							}
