@@ -153,7 +153,7 @@ namespace Smart2DGameFramework.Tests
 				Set(e, "_applePosition", a);
 				Step(g);
 				Assert.Equal((n, 30 - n), (e.Body.Count, Get<int>(g, "_updateDelay")));
-				Assert.Equal(new V(a.X * 32 + 8, a.Y * 32 + 8), Get<CircularEmitter>(g, "_appleEmitter").Properties.Position);
+				Assert.Equal(new V(e.ApplePosition.X * 32 + 8, e.ApplePosition.Y * 32 + 8), Get<CircularEmitter>(g, "_appleEmitter").Properties.Position);
 			}
 			Assert.Equal("Długość: 2 Punkty: 5", Get<Text>(g, "_info").DisplayedString);
 		}

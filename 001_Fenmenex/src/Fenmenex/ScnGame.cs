@@ -117,8 +117,8 @@ namespace Fenmenex
 					}
 					_engine.Update(direction);
 					// Keeps the particle burst on the apple's centre; the 8,8 offset is relative
-					// to its top-left corner.
-					_appleEmitter.Properties.Position = _apple.Position + new Vector2(8,8);
+					// to its top-left corner, read from the engine as the apple may just have moved.
+					_appleEmitter.Properties.Position = ToVector2(_engine.ApplePosition) + new Vector2(8,8);
 					_info.DisplayedString = "Długość: " + _engine.EatenApples.ToString() + " Punkty: " + _score.ToString();
 				}
 				else

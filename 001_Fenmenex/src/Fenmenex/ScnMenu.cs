@@ -298,7 +298,8 @@ namespace Fenmenex
                         break;
                     case KeyCode.Return:
                         // Only NewGame and Quit leave the menu. The others show a temporary
-                        // message at the bottom.
+                        // message at the bottom, for the full time again if one is showing.
+                        _otherTextTime = 0;
                         switch (_current)
                         {
                             case (int)MenuItems.NewGame:
@@ -347,7 +348,8 @@ namespace Fenmenex
         public override void MouseButtonReleased(object sender, MouseButtonEventArgs e)
         {
             base.MouseButtonReleased(sender, e);
-            if (e.Button == MouseButton.Left)
+            // As with the keys, a drag is ignored while a slide is running.
+            if (e.Button == MouseButton.Left && _moving == Direction.None)
             {
                 // A drag right or upward moves Right. X is tested first, so a drag right and down
                 // still counts as Right. A release at the exact press point matches neither branch

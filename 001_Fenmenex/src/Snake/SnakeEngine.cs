@@ -177,11 +177,11 @@ namespace Snake
             {
                 if (this.OnGameOver != null) OnGameOver(this, EventArgs.Empty); //Zakończenie gry
             }
-            // Avoids only the head cell; an apple may still land on a body cell.
+            // Avoids the head cell and, while the board has a free cell, the body cells.
             do
             {
                 _applePosition = new Point(_randomizer.Next(0, _width), _randomizer.Next(0, _height));
-            }while(_applePosition == _head.Position);
+            }while(_applePosition == _head.Position || (_body.Count + 1 < _width * _height && _body.Exists(part => part.Position == _applePosition)));
         }
 
         private void NewBody()
