@@ -26,7 +26,7 @@ namespace Smart2DGameFramework.Tests
         // as Program.Main joins them, from the game's folder
         public BriritorTests()
         {
-            Environment.CurrentDirectory = Path.GetDirectoryName(new Uri(typeof(BriritorTests).Assembly.CodeBase).LocalPath) + "/../../004_briritor";
+            Environment.CurrentDirectory = Path.GetDirectoryName(new Uri(typeof(BriritorTests).Assembly.CodeBase).LocalPath) + "/../../briritor";
             _game = new GameHandler(new RenderWindow("xd", 800, 600));
             _game.GameSpeed = 60;
             _game.MaxSkippedFrames = 5;

@@ -17,7 +17,7 @@ namespace Smart2DGameFramework.Tests
     public class CaltaTorTests
     {
         const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-        static readonly string Folder = new Uri(new Uri(typeof(CaltaTorTests).Assembly.CodeBase), "../../002_CaltaTor").LocalPath;
+        static readonly string Folder = new Uri(new Uri(typeof(CaltaTorTests).Assembly.CodeBase), "../../CaltaTor").LocalPath;
         static object Get(Type t, object o, string f) => t.GetField(f, Any).GetValue(o);
         static object Get(object o, string f) => Get(o.GetType(), o, f);
 

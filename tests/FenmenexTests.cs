@@ -21,7 +21,7 @@ namespace Smart2DGameFramework.Tests
 		readonly string _cwd = Environment.CurrentDirectory;
 		GameHandler _game;
 
-		public FenmenexTests() { Environment.CurrentDirectory = new Uri(new Uri(typeof(FenmenexTests).Assembly.CodeBase), "../../001_Fenmenex").LocalPath; }
+		public FenmenexTests() { Environment.CurrentDirectory = new Uri(new Uri(typeof(FenmenexTests).Assembly.CodeBase), "../../Fenmenex").LocalPath; }
 		public void Dispose() { _game?.Exit(); Environment.CurrentDirectory = _cwd; }
 
 		static T Get<T>(object o, string f) => (T)(o as Type ?? o.GetType()).GetField(f, Any).GetValue(o is Type ? null : o);

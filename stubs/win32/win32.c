@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Windows user32.dll and gdi32.dll calls that BrideVia makes (GetDesktopWindow,
- * GetDC, GetPixel), over Xlib: the X screen is the desktop. Built by 003_BrideVia/BrideVia.csproj
+ * GetDC, GetPixel), over Xlib: the X screen is the desktop. Built by BrideVia/BrideVia.csproj
  * into libwin32.so; the game's App.config maps both DLL names to it for Mono.
  */
 #include <stddef.h>
