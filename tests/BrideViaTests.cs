@@ -81,7 +81,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job1_StartShowsSwatchHintBlackCanvasAndHelp()
+        public void StartShowsSwatchHintBlackCanvasAndHelp()
         {
             using (Play p = new Play())
             {
@@ -95,7 +95,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job2_HoldingLeftButtonOverCanvasSpraysSwatchColourWithinRadius()
+        public void HoldingLeftButtonOverCanvasSpraysSwatchColourWithinRadius()
         {
             using (Play p = new Play())
             {
@@ -114,7 +114,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job3_KeysChangeRadiusAndCountNeverBelowOne()
+        public void KeysChangeRadiusAndCountNeverBelowOne()
         {
             using (Play p = new Play())
             {
@@ -126,7 +126,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job4_CClearsCanvasToBlack()
+        public void CClearsCanvasToBlack()
         {
             using (Play p = new Play())
             {
@@ -138,7 +138,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job5_SSavesCanvasAsPngToFileChosenInDialog()
+        public void SSavesCanvasAsPngToFileChosenInDialog()
         {
             string path = Path.GetTempPath() + "bridevia-saved.png";
             File.Delete(path);
@@ -159,7 +159,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job6_SpacePicksScreenColourUnderMouseEveryTenthOfGameSpeed()
+        public void SpacePicksScreenColourUnderMouseEveryTenthOfGameSpeed()
         {
             using (Play p = new Play())
             {
@@ -179,7 +179,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job7_F1ConsoleTakesTypedKeysUntilHide()
+        public void F1ConsoleTakesTypedKeysUntilHide()
         {
             using (Play p = new Play())
             {

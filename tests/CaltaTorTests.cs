@@ -50,7 +50,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job1_StartShowsWindowBinAndTexts()
+        public void StartShowsWindowBinAndTexts()
         {
             string dir = Environment.CurrentDirectory;
             int found = -1;
@@ -82,7 +82,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job2_BinFollowsMouseAndPiecesSpawnAndFallSpinning()
+        public void BinFollowsMouseAndPiecesSpawnAndFallSpinning()
         {
             using (var p = new Play())
             {
@@ -107,7 +107,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job3_PieceAbove500TouchingBinIsCaught()
+        public void PieceAbove500TouchingBinIsCaught()
         {
             using (var p = new Play())
             {
@@ -129,7 +129,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job4_MissedPieceCostsAChanceAndFiftiesGiveFiveOnce()
+        public void MissedPieceCostsAChanceAndFiftiesGiveFiveOnce()
         {
             using (var p = new Play())
             {
@@ -148,7 +148,7 @@ namespace Smart2DGameFramework.Tests
         }
 
         [Fact]
-        public void Job5_PlayGoesOnAtZeroChances()
+        public void PlayGoesOnAtZeroChances()
         {
             // Below zero a modal MessageBox opens: that step is left to playtesting.
             using (var p = new Play())
