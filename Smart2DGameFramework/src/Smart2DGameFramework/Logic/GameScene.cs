@@ -4,7 +4,7 @@ using Smart2DGameFramework.WindowAndInput;
 namespace Smart2DGameFramework.Logic
 {
     /// <summary>
-    /// A scene of the second generation: it turns the game's calls into the On... methods.
+    /// A scene that turns the game's calls into the On... methods.
     /// </summary>
     public class GameScene : GameComponent
     {
