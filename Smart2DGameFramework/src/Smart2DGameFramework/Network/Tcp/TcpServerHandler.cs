@@ -278,8 +278,7 @@ namespace Smart2DGameFramework.Network.Tcp
         {
             try
             {
-                Socket temp = _listener.EndAccept(result);
-                TcpClientInfo info = new TcpClientInfo(temp, _bufferSize);
+                TcpClientInfo info = new TcpClientInfo(_listener.EndAccept(result), _bufferSize);
                 // The client is listed before ClientConnected fires so handlers can already find
                 // it in ConnectedClients.
                 lock (_clients) _clients.Add(info);
