@@ -15,7 +15,7 @@ namespace briritor.GameObjects
     public class ObjPlayer : GameObject
     {
         public Shape shape;
-        Shape lol;
+        Shape testShape;
         float olddir;
 
         float vspeed;
@@ -60,7 +60,7 @@ namespace briritor.GameObjects
         ParticleSystem system;
         Emitter emitter;
 
-        Emitter circgray;
+        Emitter circblue;
         Emitter circgold;
 
         System.Random rnd;
@@ -75,7 +75,7 @@ namespace briritor.GameObjects
         Rectangle r2 = new Rectangle(50f, 50f, 100f, 100f);
         bool coll = false;
 
-        Sprite lolol;
+        Sprite testSprite;
 
         public ObjPlayer(GameHandler game) : base(game)
         {
@@ -85,16 +85,16 @@ namespace briritor.GameObjects
             shape.Position = new Vector2(0f, 0f);
             shape.Origin = new Vector2(10f, 10f);
 
-            lol = Shape.Line(new Vector2(40f, 30f), new Vector2(400f, 500f), 3f, Color.Green);
-            lol.Position = new Vector2(50f, 50f);
-            lol.OutlineWidth = 20f;
-            lol.Origin = new Vector2(0f, 0f);
+            testShape = Shape.Line(new Vector2(40f, 30f), new Vector2(400f, 500f), 3f, Color.Green);
+            testShape.Position = new Vector2(50f, 50f);
+            testShape.OutlineWidth = 20f;
+            testShape.Origin = new Vector2(0f, 0f);
 
             system = new ParticleSystem();
             Particle p = new Particle();
             Texture im = new Texture(Environment.CurrentDirectory + "\\"+ "particle.png");
-            lolol = new Sprite(im);
-            lolol.Position = new Vector2(0f, 0f);
+            testSprite = new Sprite(im);
+            testSprite.Position = new Vector2(0f, 0f);
             Sprite s = new Sprite(im);
             s.Color = new Color(128, 128, 128, 10);
             s.Position = new Vector2(20f, 20f);
@@ -110,27 +110,27 @@ namespace briritor.GameObjects
             
             // This replaces the line shape built above with a copy of the circle, so the earlier
             // line settings are discarded.
-            lol = new Shape(shape);
-            lol.Rotation = 70f;
-            lol.Color = Color.Magenta;
-            lol.OutlineWidth = 30f;
+            testShape = new Shape(shape);
+            testShape.Rotation = 70f;
+            testShape.Color = Color.Magenta;
+            testShape.OutlineWidth = 30f;
 
             Particle cp = new Particle();
             cp.Speed = 1f;
             cp.MaxLifeTime = 120;
             cp.Graphics = new Sprite(im);
             
-            // Alpha 30 keeps the gray ring faint so overlapping particles build up gradually.
+            // Alpha 30 keeps the blue ring faint so overlapping particles build up gradually.
             cp.Color = new Color(0, 128, 255, 30);
-            circgray = new CircularEmitter(cp, 40, 40, Emitter.EmitterMode.Circular, 5, 5f);
-            circgray.Active = false;
+            circblue = new CircularEmitter(cp, 40, 40, Emitter.EmitterMode.Circular, 5, 5f);
+            circblue.Active = false;
 
             Particle cc = new Particle(cp);
             cc.Color = new Color(255, 255, 0, 200);
             cc.Speed = 0.5f;
             cc.MaxLifeTime = 180;
 
-            // Gold bursts hand off to the gray emitter when their particles die; this relies on
+            // Gold bursts hand off to the blue emitter when their particles die; this relies on
             // UseEmittersOnParticleDeath being enabled below.
             circgold = new CircularEmitter(cc, 20, 30, Emitter.EmitterMode.Random, 5, 100f, 0f, 360f, 0.1f, 3f);
             // Alpha drops by 1 per update, so a particle starting at alpha 200 fades fully after
@@ -138,9 +138,9 @@ namespace briritor.GameObjects
             circgold.Properties.ColorDecrement = new Color(0, 0, 0, 1);
             circgold.Properties.RotationIncrement = 1f;
             circgold.Active = false;
-            circgold.Properties.EmitterOnThisDeath = circgray;
+            circgold.Properties.EmitterOnThisDeath = circblue;
 
-            system.AddComponent(circgray);
+            system.AddComponent(circblue);
             system.AddComponent(circgold);
 
             atr = new CircularAttractor(new Vector2(350f,350f),0.01f,Attractor.AttractorMode.Repel,100f,5);
@@ -218,9 +218,9 @@ namespace briritor.GameObjects
             }
             if (e.Code == KeyCode.r)
             {
-                circgray.Properties.Position = shape.Position;
+                circblue.Properties.Position = shape.Position;
                 circgold.Properties.Position = shape.Position;
-                circgray.Emitt();
+                circblue.Emitt();
                 circgold.Emitt();
             }
             // Replaces the current scene with a fresh one, which builds a new player and particle
@@ -252,14 +252,14 @@ namespace briritor.GameObjects
         }
 
         /// <summary>
-        /// Left click fires a gray burst and right click a gold burst at the cursor.
+        /// Left click fires a blue burst and right click a gold burst at the cursor.
         /// </summary>
         public override void MouseButtonPressed(object sender, MouseButtonEventArgs e)
         {
             if (e.Button == MouseButton.Left)
             {
-                circgray.Properties.Position = e.Position;
-                circgray.Emitt();
+                circblue.Properties.Position = e.Position;
+                circblue.Emitt();
             }
             else if (e.Button == MouseButton.Right)
             {
